@@ -1,0 +1,10 @@
+namespace Lanlerix.Transport.Interface
+{
+    public interface ITransportService
+    {
+        /// <summary>
+        /// 启动服务
+        /// </summary>
+        void Start();
+    }
+}
