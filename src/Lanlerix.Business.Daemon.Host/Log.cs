@@ -28,7 +28,7 @@ namespace Lanlerix.Business.Daemon.Host
                 return;
             lock (this)
             {
-                logFileName = AppDomain.CurrentDomain.BaseDirectory + "log\\" + DateTime.Today.ToString("yyyyMMdd") + ".log";
+                logFileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log", DateTime.Today.ToString("yyyyMMdd") + ".log");
                 using (StreamWriter sw = this.sw = new StreamWriter(logFileName, true, Encoding.UTF8))
                 {
                     sw.WriteLine(String.Format("{0}:{1}", DateTime.Now, text));

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Net.Sockets;
 using System.Text;
@@ -43,5 +44,20 @@ namespace Lanlerix.Business.Daemon.Host.Tests
             }
         }
 
+        [Fact]
+        public void WriteLogAppendsNonEmptyTextsToTheDayFile()
+        {
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log", DateTime.Today.ToString("yyyyMMdd") + ".log");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.Delete(file);
+            Log log = new Log();
+            log.WriteLog("hello");
+            log.WriteLog("");
+            log.WriteLog("world");
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal(2, lines.Length);
+            Assert.EndsWith(":hello", lines[0]);
+            Assert.EndsWith(":world", lines[1]);
+        }
     }
 }
