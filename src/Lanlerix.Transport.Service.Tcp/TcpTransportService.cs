@@ -33,7 +33,13 @@ namespace Lanlerix.Transport.Service.Tcp
 
         private void Accept(IAsyncResult result)
         {
-            clients.Add(listener.EndAcceptTcpClient(result));
+            try
+            {
+                clients.Add(listener.EndAcceptTcpClient(result));
+            }
+            catch (SocketException)
+            {
+            }
             listener.BeginAcceptTcpClient(Accept, null);
         }
     }
