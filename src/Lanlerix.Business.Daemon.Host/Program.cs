@@ -40,9 +40,9 @@ namespace Lanlerix.Business.Daemon.Host
             Assembly.Load("Lanlerix.Business.Daemon");
             Assembly.Load("Lanlerix.Platform.Common");
 
-            bool AppExist;
-            mutex = new Mutex(true, AppDomain.CurrentDomain.FriendlyName, out AppExist);
-            if (!AppExist)
+            bool createdNew;
+            mutex = new Mutex(true, AppDomain.CurrentDomain.FriendlyName, out createdNew);
+            if (!createdNew)
             {
                 return;
             }
