@@ -12,7 +12,7 @@ namespace Lanlerix.Business.Daemon.Host
 
         public Log()
         {
-            if (!Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + "Log"))
+            if (!Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + "log"))
             {
                 Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "log");
             }
